@@ -65,7 +65,7 @@ namespace LiveBB
 			if(e.KeyChar == '\r') {
 				string pswHash = UserConfig.getMD5Hash(textBoxPasword.Text);
 				UserConfig.PWHash = pswHash;
-				this.Dispose();
+				this.Close();
 			}
 		}
 	}

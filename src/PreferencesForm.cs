@@ -96,8 +96,8 @@ namespace LiveBB {
       this.trackBarOpacity.Size = new System.Drawing.Size(256, 42);
       this.trackBarOpacity.TabIndex = 1;
       this.trackBarOpacity.TickFrequency = 10;
-      this.trackBarOpacity.Value = 40;
       this.trackBarOpacity.Maximum = 100;
+      this.trackBarOpacity.Value = 40;
       this.trackBarOpacity.ValueChanged += new System.EventHandler(this.TrackBarOpacityValueChanged);
       // 
       // labelAutostart
@@ -253,9 +253,8 @@ namespace LiveBB {
       }
       setAutostart();
       UserConfig.SaveConfigFile();
-      // The form is disposed before the main window is resized and refreshed, so nothing on this
-      // form may be touched after this line.
-      this.Dispose();
+      // The form is closed before the main window is resized and refreshed.
+      this.Close();
       mainForm.resizeWindow();
       mainForm.refreshData();
     }
