@@ -348,7 +348,9 @@ namespace LiveBB
 		}
 
 		void LabelLiveNameClick(object sender, System.EventArgs e) {
-			Process.Start(BaseConfig.Link);
+			if(UserConfig.Browser != "")
+				Process.Start(UserConfig.Browser, BaseConfig.Link);
+			else Process.Start(BaseConfig.Link);
 		}
 		
 		#endregion

@@ -20,6 +20,8 @@ namespace LiveBB {
     private System.Windows.Forms.TextBox textBoxPWHash;
     private System.Windows.Forms.CheckBox checkBoxFavorites;
     private System.Windows.Forms.Label labelFavorites;
+    private System.Windows.Forms.Label labelBrowser;
+    private System.Windows.Forms.TextBox textBoxBrowser;
     private MainForm mainForm;
 
     /// <summary>
@@ -39,6 +41,7 @@ namespace LiveBB {
       textBoxNickname.Text = UserConfig.Nickname;
       textBoxPWHash.Text = UserConfig.PWHash;
       textBoxFavorites.Text = UserConfig.Favorites;
+      textBoxBrowser.Text = UserConfig.Browser;
 
       buttonChangePW.ForeColor = BaseConfig.ForeColor;
       labelTransparency.ForeColor = BaseConfig.ForeColor;
@@ -49,6 +52,7 @@ namespace LiveBB {
       trackBarOpacity.ForeColor = BaseConfig.ForeColor;
       buttonOK.ForeColor = BaseConfig.ForeColor;
       labelFavorites.ForeColor = BaseConfig.ForeColor;
+      labelBrowser.ForeColor = BaseConfig.ForeColor;
     }
 
     // Allgemeine Initialisierungsroutine
@@ -67,6 +71,8 @@ namespace LiveBB {
       this.labelAutostart = new System.Windows.Forms.Label();
       this.textBoxFavorites = new System.Windows.Forms.TextBox();
       this.buttonChangePW = new System.Windows.Forms.Button();
+      this.labelBrowser = new System.Windows.Forms.Label();
+      this.textBoxBrowser = new System.Windows.Forms.TextBox();
       ((System.ComponentModel.ISupportInitialize)(this.trackBarOpacity)).BeginInit();
       this.SuspendLayout();
       // 
@@ -197,10 +203,28 @@ namespace LiveBB {
       ToolTip ptool = new ToolTip();
       ptool.SetToolTip(this.textBoxFavorites, Texts.PreferencesFavoritesTooltip);
       // 
+      // labelBrowser
+      // 
+      this.labelBrowser.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+      this.labelBrowser.Location = new System.Drawing.Point(8, 217);
+      this.labelBrowser.Name = "labelBrowser";
+      this.labelBrowser.Size = new System.Drawing.Size(64, 16);
+      this.labelBrowser.TabIndex = 17;
+      this.labelBrowser.Text = Texts.PreferencesBrowser;
+      // 
+      // textBoxBrowser
+      // 
+      this.textBoxBrowser.Location = new System.Drawing.Point(80, 216);
+      this.textBoxBrowser.Name = "textBoxBrowser";
+      this.textBoxBrowser.Size = new System.Drawing.Size(240, 20);
+      this.textBoxBrowser.TabIndex = 18;
+      this.textBoxBrowser.Text = "";
+      ptool.SetToolTip(this.textBoxBrowser, Texts.PreferencesBrowserTooltip);
+      // 
       // buttonOK
       // 
       this.buttonOK.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-      this.buttonOK.Location = new System.Drawing.Point(144, 236);
+      this.buttonOK.Location = new System.Drawing.Point(144, 266);
       this.buttonOK.Name = "buttonOK";
       this.buttonOK.Size = new System.Drawing.Size(56, 24);
       this.buttonOK.TabIndex = 9;
@@ -210,7 +234,9 @@ namespace LiveBB {
       // PreferencesForm
       // 
       this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-      this.ClientSize = new System.Drawing.Size(328, 265);
+      this.ClientSize = new System.Drawing.Size(328, 295);
+      this.Controls.Add(this.textBoxBrowser);
+      this.Controls.Add(this.labelBrowser);
       this.Controls.Add(this.textBoxFavorites);
       this.Controls.Add(this.checkBoxFavorites);
       this.Controls.Add(this.labelFavorites);
@@ -251,6 +277,7 @@ namespace LiveBB {
         MessageBox.Show(Texts.PreferencesErrorFavorites);
         return;
       }
+      UserConfig.Browser = textBoxBrowser.Text;
       setAutostart();
       UserConfig.SaveConfigFile();
       // The form is closed before the main window is resized and refreshed.
