@@ -75,6 +75,13 @@ namespace LiveBB
 			labelStatsValues.ForeColor= BaseConfig.ForeColor;
 			labelCountPM.ForeColor    = BaseConfig.ForeColor;
 
+			// Linux has no Tahoma: the stats take the font that BaseConfig names for it (in points).
+			if(Environment.OSVersion.Platform == PlatformID.Unix) {
+				Font linuxFont = new Font(BaseConfig.LinuxFont, Convert.ToSingle(BaseConfig.LinuxFontSize), FontStyle.Bold);
+				labelStatsText.Font   = linuxFont;
+				labelStatsValues.Font = linuxFont;
+			}
+
 			// Drag Event Handler
 			addDragEventHandler(labelStatsText);
 			addDragEventHandler(labelStatsValues);
