@@ -156,9 +156,10 @@ namespace LiveBB
 				// Calculate the time span since last write in "am/pm"-format
 				LiveData.CalcTimespan();
 			} catch (Exception e) {
-				// Only the message is logged here. LiveData.ErrorMsg is not set, so a malformed
-				// answer leaves the reset data without an error text.
+				// Only the message is logged here. A malformed answer shows ErrorDefault, which
+				// points to the log.
 				logError(e.Message);
+				LiveData.ErrorMsg = Texts.ErrorDefault;
 			}
 		}
 	}

@@ -137,6 +137,7 @@ namespace LiveBB
 			}
 			catch(Exception ex) {
 				Console.WriteLine(ex.Message);
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -306,6 +307,7 @@ namespace LiveBB
 		void PreferencesClicked(object sender, System.EventArgs e) {
 			PreferencesForm preferencesForm = new PreferencesForm(this);
 			preferencesForm.ShowDialog();
+			preferencesForm.Dispose();
 			// Opacity is read again because the preferences dialog may have changed it.
 			this.Opacity = UserConfig.Opacity;
 		}
@@ -313,6 +315,7 @@ namespace LiveBB
 		void AboutClicked(object sender, System.EventArgs e) {
 			AboutForm aboutForm = new AboutForm();
 			aboutForm.ShowDialog();
+			aboutForm.Dispose();
 		}
 		
 		/// <summary>
@@ -378,6 +381,8 @@ namespace LiveBB
 		
 		public void refreshData() {
 			Thread runThread = new System.Threading.Thread(new ThreadStart(refreshDataThread));
+			// A fetch still running does not keep the process alive after Exit.
+			runThread.IsBackground = true;
 			runThread.Start();
 		}
 
@@ -402,15 +407,17 @@ namespace LiveBB
 			setStatsLabels();
 			
 			if(LiveData.ErrorMsg.Length == 0)
-				notifyIcon1.Text = BaseConfig.Title+": "+UserConfig.Nickname+Environment.NewLine+LiveData.CountPosts+" "+Texts.Posts+" | "+LiveData.CountThreads+" "+Texts.Threads+" | "+LiveData.CountPMS+" "+Texts.PM;
-			else   notifyIcon1.Text = BaseConfig.Title+": "+UserConfig.Nickname;
+				setTrayText(BaseConfig.Title+": "+UserConfig.Nickname+Environment.NewLine+LiveData.CountPosts+" "+Texts.Posts+" | "+LiveData.CountThreads+" "+Texts.Threads+" | "+LiveData.CountPMS+" "+Texts.PM);
+			else   setTrayText(BaseConfig.Title+": "+UserConfig.Nickname);
 			
-			// labelCountPM.Text still holds the last non-zero count shown, or "0" at start. So 2
-			// shown and 3 fetched raises one alert before the label is overwritten.
+			// labelCountPM.Text holds the count of the last fetch, or "0" at start; a failed fetch
+			// keeps it. So 2 shown and 3 fetched raises one alert before the label is overwritten.
 			if(Convert.ToInt32(labelCountPM.Text) < LiveData.CountPMS) 
 				notifyPM();
 			
 			if(LiveData.CountPMS == 0) {
+				if(LiveData.ErrorMsg.Length == 0)
+					labelCountPM.Text = "0";
 				iconPM.Hide();
 				labelCountPM.Hide();
 			}
@@ -420,6 +427,11 @@ namespace LiveBB
 				iconPM.Show();
 			}
 			this.Refresh();
+		}
+		
+		// The tray tooltip takes at most 63 characters, so a longer text is cut there.
+		private void setTrayText(string text) {
+			notifyIcon1.Text = text.Length > 63 ? text.Substring(0, 63) : text;
 		}
 		
 		#region Play Sounds and show NotifyWindow
@@ -439,7 +451,8 @@ namespace LiveBB
 		private void playSoundThread() {
 			string path = BaseConfig.SoundPath+"newPM.wav";
 			byte[] bArray = new byte[256];
-			bArray = System.Text.Encoding.ASCII.GetBytes(path);
+			// PlaySound reads the name up to a NUL byte.
+			bArray = System.Text.Encoding.ASCII.GetBytes(path+"\0");
 		  PlaySound(bArray, 0);
 		}
 		#endregion

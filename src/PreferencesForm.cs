@@ -23,6 +23,7 @@ namespace LiveBB {
     private System.Windows.Forms.Label labelBrowser;
     private System.Windows.Forms.TextBox textBoxBrowser;
     private MainForm mainForm;
+    private string openedNickname = UserConfig.Nickname;
 
     /// <summary>
     /// Fields are filled from UserConfig before the change handlers matter; setting
@@ -35,7 +36,7 @@ namespace LiveBB {
 
       // The track bar runs 10 to 100, so a stored opacity of 0.4 shows as 40; a value outside 0.1
       // to 1.0 throws here.
-      trackBarOpacity.Value = (int)(UserConfig.Opacity * 100);
+      trackBarOpacity.Value = (int)Math.Round(UserConfig.Opacity * 100);
       checkBoxAutostart.Checked = UserConfig.Autostart;
       checkBoxFavorites.Checked = UserConfig.EnableFavs;
       textBoxNickname.Text = UserConfig.Nickname;
@@ -292,6 +293,7 @@ namespace LiveBB {
       Hide();
       PasswortForm form = new PasswortForm();
       form.ShowDialog();
+      form.Dispose();
       textBoxPWHash.Text = UserConfig.PWHash;
       Show();
     }
@@ -305,17 +307,16 @@ namespace LiveBB {
     }
 
     /// <summary>
-    /// The Run entry name is Title plus nickname, so any old entry under the current name is
-    /// removed first and written again only when autostart is on. Changing the nickname beforehand
-    /// leaves an entry under the old name.
+    /// The Run entry name is Title plus nickname, so any old entry under the current name, or under
+    /// the name the form opened with, is removed first and written again only when autostart is on.
     /// </summary>
     private void setAutostart() {
       try {
         RegistryKey rkey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
         string[] keys = rkey.GetValueNames();
         foreach (string key in keys) {
-          if (key.Equals(BaseConfig.Title + UserConfig.Nickname))
-            rkey.DeleteValue(BaseConfig.Title + UserConfig.Nickname);
+          if (key.Equals(BaseConfig.Title + UserConfig.Nickname) || key.Equals(BaseConfig.Title + openedNickname))
+            rkey.DeleteValue(key);
         }
 
         if (UserConfig.Autostart) {

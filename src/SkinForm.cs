@@ -69,9 +69,10 @@ namespace LiveBB {
 		}
 
 		public void allMouseUp(object sender, MouseEventArgs e) {
+			// The release ends a drag even when the form was locked during it.
+			m_mouseMove = false;
 			if(UserConfig.Locked)
 				return;
-			m_mouseMove = false;
 			// Only forms that set SavePosition write the new place to the config file, and they do
 			// it once per release rather than on every move.
 			if(savePosition) {

@@ -104,7 +104,7 @@ namespace LiveBB {
 
     /// <summary>
     /// Times are in milliseconds. Each slide is split into N steps of about 10 ms, capped at the
-    /// height. For 500 ms and height 29: N = 29, interval 17 ms, step 1 pixel.
+    /// designed height. For 500 ms and height 29: N = 29, interval 17 ms, step 1 pixel.
     /// </summary>
     public void Show(int nTimeToShow, int nTimeToStay, int nTimeToHide) {
       labelPNText.Text = Texts.NewPM;
@@ -115,23 +115,23 @@ namespace LiveBB {
 
       // At 10 ms or less the slide happens in one full-height step.
       if (nTimeToShow > 10) {
-        N = Math.Min(nTimeToShow / 10, Height);
+        N = Math.Min(nTimeToShow / 10, hoehe);
         nShowEvents = nTimeToShow / N;
-        nIncrementShow = Height / N;
+        nIncrementShow = hoehe / N;
       }
       else {
         nShowEvents = 10;
-        nIncrementShow = Height;
+        nIncrementShow = hoehe;
       }
 
       if (nTimeToHide > 10) {
-        N = Math.Min(nTimeToHide / 10, Height);
+        N = Math.Min(nTimeToHide / 10, hoehe);
         nHideEvents = nTimeToHide / N;
-        nIncrementHide = Height / N;
+        nIncrementHide = hoehe / N;
       }
       else {
         nHideEvents = 10;
-        nIncrementHide = Height;
+        nIncrementHide = hoehe;
       }
 
       switch (taskbarState) {
@@ -165,7 +165,7 @@ namespace LiveBB {
         case TaskbarStates.disappearing:
           timer.Stop();
           taskbarState = TaskbarStates.visible;
-          SetBounds(WorkAreaRectangle.Right - Width, WorkAreaRectangle.Bottom - Height - 2, Width, Height);
+          SetBounds(WorkAreaRectangle.Right - Width, WorkAreaRectangle.Bottom - hoehe - 2, Width, hoehe);
           timer.Interval = nVisibleEvents;
           timer.Start();
           Refresh();
@@ -184,13 +184,12 @@ namespace LiveBB {
     protected void OnTimer(object obj, EventArgs ea) {
       switch (taskbarState) {
         case TaskbarStates.appearing:
-          // Grows until the height passes the stored height; the branch below then adds one more
-          // step.
-          if (Height <= hoehe) //Hoehe
+          // Grows until it reaches the stored height, then takes that height exactly.
+          if (Height < hoehe) //Hoehe
             SetBounds(Left, Top - nIncrementShow, Width, Height + nIncrementShow);
           else {
             timer.Stop();
-            Height += nIncrementShow;
+            SetBounds(WorkAreaRectangle.Right - Width, WorkAreaRectangle.Bottom - hoehe - 2, Width, hoehe);
             timer.Interval = nVisibleEvents;
             taskbarState = TaskbarStates.visible;
             timer.Start();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
@@ -136,8 +137,8 @@ namespace LiveBB
 					sw.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\" ?>");
 					sw.WriteLine("<UserConfig>");
 					// Opacity is stored as a whole percentage and read back divided by 100. For
-					// example, 0.7 is written as 70, and 0.755 truncates to 75 and becomes 0.75.
-					sw.WriteLine("\t<Opacity>"+(int)(opacity*100)+"</Opacity>");
+					// example, 0.7 is written as 70, and 0.29, whose product is 28.999..., as 29.
+					sw.WriteLine("\t<Opacity>"+(int)Math.Round(opacity*100)+"</Opacity>");
 					
 					sw.WriteLine("\t<Position>");
 					sw.WriteLine("\t\t<X>"+posX+"</X>");
@@ -152,10 +153,10 @@ namespace LiveBB
 					sw.WriteLine("\t<Autostart>"+autostart+"</Autostart>");
 					sw.WriteLine("\t<EnableFavs>"+enableFavs+"</EnableFavs>");
 					sw.WriteLine("\t<Favorites>"+favorites+"</Favorites>");
-					sw.WriteLine("\t<Browser>"+browser+"</Browser>");
-					// Only the nickname is URL-encoded, which keeps XML-special characters out of
-					// the file. ReadConfigFromFile decodes it again, while Favorites and Browser
-					// are written as they are.
+					sw.WriteLine("\t<Browser>"+SecurityElement.Escape(browser)+"</Browser>");
+					// The nickname is URL-encoded, which keeps XML-special characters out of the
+					// file, and ReadConfigFromFile decodes it again. The browser command is written
+					// with XML escapes, which InnerText reads back; Favorites holds none.
 					sw.WriteLine("\t<Nickname>"+HttpUtility.UrlEncode(nickname)+"</Nickname>");
 					sw.WriteLine("\t<PWHash>"+pwhash+"</PWHash>");
 					sw.WriteLine("</UserConfig>");

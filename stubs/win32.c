@@ -65,8 +65,8 @@ int ShowWindow(void *window, int command) {
 	return 1;
 }
 
-/* The name is not read: the caller passes bytes with no terminating NUL. */
+/* Names the sound asked for and plays none. */
 int PlaySound(const char *name, int flags) {
-	fprintf(stderr, "PlaySound: a sound was asked for (none is played)\n");
+	fprintf(stderr, "PlaySound: %s was asked for (none is played)\n", name);
 	return 1;
 }

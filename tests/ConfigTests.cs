@@ -14,14 +14,14 @@ namespace LiveBB.Tests
 			UserConfig.LoadConfig();
 			Assert.Contains("<Nickname>first</Nickname>", File.ReadAllText(userFile));
 
-			UserConfig.Opacity = 0.755;
+			UserConfig.Opacity = 0.29;
 			UserConfig.Nickname = "a<b&c d";
 			UserConfig.Favorites = "1,13";
 			UserConfig.Locked = true;
 			UserConfig.PosX = 12;
 			UserConfig.SaveConfigFile();
 			string xml = File.ReadAllText(userFile);
-			Assert.Contains("<Opacity>75</Opacity>", xml);
+			Assert.Contains("<Opacity>29</Opacity>", xml);
 			Assert.Contains("<Nickname>a%3cb%26c+d</Nickname>", xml);
 
 			UserConfig.Opacity = 0.1;
@@ -30,7 +30,7 @@ namespace LiveBB.Tests
 			UserConfig.Locked = false;
 			UserConfig.PosX = 0;
 			UserConfig.LoadConfig();
-			Assert.Equal(0.75, UserConfig.Opacity);
+			Assert.Equal(0.29, UserConfig.Opacity);
 			Assert.Equal("a<b&c d", UserConfig.Nickname);
 			Assert.Equal("1,13", UserConfig.Favorites);
 			Assert.True(UserConfig.Locked);
