@@ -53,10 +53,10 @@ namespace LiveBB
 
 		private Image backgroundImage;
 
-		private MenuItem menuItem3;
-		private MenuItem menuItem4;
-		private MenuItem menuItem5;
-		private MenuItem menuItem6;
+		private MenuItem menuItemVisible;
+		private MenuItem menuItemAlwaysOnTop;
+		private MenuItem menuItemLocked;
+		private MenuItem menuItemClickThrough;
 		private TaskbarNotifier taskbarNotifier;
 		
 		private int windowWidth = 232;
@@ -257,29 +257,29 @@ namespace LiveBB
 		}
 		
 		private void addMenu() {
-			this.menuItem3 = new MenuItem(Texts.MenuVisible, new EventHandler(VisibleClicked));
-			this.menuItem4 = new MenuItem(Texts.MenuAlwaysOnTop, new EventHandler(OnTopClicked));
-			this.menuItem6 = new MenuItem(Texts.MenuClickThrough, new EventHandler(ClickThroughClicked));
-			this.menuItem5 = new MenuItem(Texts.MenuLocked, new EventHandler(LockedClicked));
-			MenuItem menuItem7 = new MenuItem("-");
-			MenuItem menuItem1 = new MenuItem(Texts.MenuPreferences, new EventHandler(PreferencesClicked));
-			MenuItem menuItem2 = new MenuItem(Texts.MenuAbout, new EventHandler(AboutClicked));
-			MenuItem menuItem8 = new MenuItem("-");
-			MenuItem menuItem9 = new MenuItem(Texts.MenuExit, new EventHandler(CloseClicked));
+			this.menuItemVisible = new MenuItem(Texts.MenuVisible, new EventHandler(VisibleClicked));
+			this.menuItemAlwaysOnTop = new MenuItem(Texts.MenuAlwaysOnTop, new EventHandler(OnTopClicked));
+			this.menuItemClickThrough = new MenuItem(Texts.MenuClickThrough, new EventHandler(ClickThroughClicked));
+			this.menuItemLocked = new MenuItem(Texts.MenuLocked, new EventHandler(LockedClicked));
+			MenuItem separator1 = new MenuItem("-");
+			MenuItem menuItemPreferences = new MenuItem(Texts.MenuPreferences, new EventHandler(PreferencesClicked));
+			MenuItem menuItemAbout = new MenuItem(Texts.MenuAbout, new EventHandler(AboutClicked));
+			MenuItem separator2 = new MenuItem("-");
+			MenuItem menuItemExit = new MenuItem(Texts.MenuExit, new EventHandler(CloseClicked));
 			
-			menuItem3.Checked = UserConfig.Visible;
-			menuItem4.Checked = UserConfig.AlwaysOnTop;
-			menuItem5.Checked = UserConfig.Locked;
-			menuItem6.Checked = UserConfig.ClickThrough;
-			contextMenu1.MenuItems.Add(menuItem3);
-			contextMenu1.MenuItems.Add(menuItem4);
-			contextMenu1.MenuItems.Add(menuItem6);
-			contextMenu1.MenuItems.Add(menuItem5);
-			contextMenu1.MenuItems.Add(menuItem7);
-			contextMenu1.MenuItems.Add(menuItem1);
-			contextMenu1.MenuItems.Add(menuItem2);
-			contextMenu1.MenuItems.Add(menuItem8);
-			contextMenu1.MenuItems.Add(menuItem9);
+			menuItemVisible.Checked = UserConfig.Visible;
+			menuItemAlwaysOnTop.Checked = UserConfig.AlwaysOnTop;
+			menuItemLocked.Checked = UserConfig.Locked;
+			menuItemClickThrough.Checked = UserConfig.ClickThrough;
+			contextMenu1.MenuItems.Add(menuItemVisible);
+			contextMenu1.MenuItems.Add(menuItemAlwaysOnTop);
+			contextMenu1.MenuItems.Add(menuItemClickThrough);
+			contextMenu1.MenuItems.Add(menuItemLocked);
+			contextMenu1.MenuItems.Add(separator1);
+			contextMenu1.MenuItems.Add(menuItemPreferences);
+			contextMenu1.MenuItems.Add(menuItemAbout);
+			contextMenu1.MenuItems.Add(separator2);
+			contextMenu1.MenuItems.Add(menuItemExit);
 			
 			notifyIcon1.ContextMenu = contextMenu1;
 			
@@ -326,27 +326,27 @@ namespace LiveBB
 			this.Visible = !this.Visible;
 			UserConfig.Visible = !UserConfig.Visible;
 			setZPosition();
-			menuItem3.Checked = !menuItem3.Checked;
+			menuItemVisible.Checked = !menuItemVisible.Checked;
 			UserConfig.SaveConfigFile();
 		}
 		
 		void OnTopClicked(object sender, System.EventArgs e) {
 			UserConfig.AlwaysOnTop = !UserConfig.AlwaysOnTop;
-			menuItem4.Checked = !menuItem4.Checked;
+			menuItemAlwaysOnTop.Checked = !menuItemAlwaysOnTop.Checked;
 			setZPosition();
 			UserConfig.SaveConfigFile();
 		}
 		
 		void ClickThroughClicked(object sender, System.EventArgs e) {
 			UserConfig.ClickThrough = !UserConfig.ClickThrough;
-			menuItem6.Checked = !menuItem6.Checked;
+			menuItemClickThrough.Checked = !menuItemClickThrough.Checked;
 			setClickThrough();
 			UserConfig.SaveConfigFile();
 		}
 		
 		void LockedClicked(object sender, System.EventArgs e) {
 			UserConfig.Locked = !UserConfig.Locked;
-			menuItem5.Checked = !menuItem5.Checked;
+			menuItemLocked.Checked = !menuItemLocked.Checked;
 			UserConfig.SaveConfigFile();
 		}
 
