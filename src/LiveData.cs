@@ -87,16 +87,16 @@ namespace LiveBB {
     /// </summary>
     public static void CalcTimespan() {
       // A timestamp pair in reverse order gives negative parts such as "-5m".
-      int ds = timestampNow - timestampLast;
-      int days = ds / (24 * 3600);
-      ds -= days * 24 * 3600;
-      int hs = ds / 3600;
-      ds -= hs * 3600;
-      int ms = ds / 60;
+      int seconds = timestampNow - timestampLast;
+      int days = seconds / (24 * 3600);
+      seconds -= days * 24 * 3600;
+      int hours = seconds / 3600;
+      seconds -= hours * 3600;
+      int minutes = seconds / 60;
       timespan = "";
       if (days != 0) timespan = timespan + days.ToString() + "d ";
-      if (days != 0 || hs != 0) timespan = timespan + hs.ToString() + "h ";
-      timespan = timespan + ms.ToString() + "m";
+      if (days != 0 || hours != 0) timespan = timespan + hours.ToString() + "h ";
+      timespan = timespan + minutes.ToString() + "m";
     }
 
     #endregion // Methoden
