@@ -26,23 +26,23 @@ namespace LiveBB
 				// Both values are URL-encoded with the configured encoding so the body matches the
 				// charset the forum expects. Favorites is appended raw and relies on
 				// CheckFavorites allowing only digits and commas.
-				String sendsId = "nick="+HttpUtility.UrlEncode(nickname,enc)+"&passhash="+HttpUtility.UrlEncode(pwhash,enc);
+				String postData = "nick="+HttpUtility.UrlEncode(nickname,enc)+"&passhash="+HttpUtility.UrlEncode(pwhash,enc);
 				
 				// With favorites ?
 				if (UserConfig.EnableFavs)
-					sendsId += "&favids="+UserConfig.Favorites;
+					postData += "&favids="+UserConfig.Favorites;
 				
 				// Bytearray for data stream
-				byte[] data = enc.GetBytes(sendsId);
+				byte[] data = enc.GetBytes(postData);
 				
 				// Request to send the parameters by POST method to the given server
 				HttpWebRequest myReq = (HttpWebRequest) WebRequest.Create(url);
 				myReq.Method = "POST";
 				myReq.ContentType = "application/x-www-form-urlencoded";       
 				myReq.UserAgent = "LiveBB ["+nickname+"]";       
-				// This is the character count of sendsId, not the byte count of data. It only
+				// This is the character count of postData, not the byte count of data. It only
 				// matches data.Length when every character encodes to one byte.
-				myReq.ContentLength = sendsId.Length;
+				myReq.ContentLength = postData.Length;
 				
 				// Write the data into the RequestStream
 				Stream reqstrm = myReq.GetRequestStream();
@@ -50,12 +50,12 @@ namespace LiveBB
 				reqstrm.Close();
 				
 				// Create a new Reader for the request answer
-				StreamReader rRs = new StreamReader(myReq.GetResponse().GetResponseStream());
+				StreamReader reader = new StreamReader(myReq.GetResponse().GetResponseStream());
 				// Birng the answer to a string
-				String result = rRs.ReadToEnd();
+				String result = reader.ReadToEnd();
 				
 				// Close the reader
-				rRs.Close();
+				reader.Close();
 				
 				// Write the result into the LastData.xml
 				// Create file in the working directory
