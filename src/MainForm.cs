@@ -374,9 +374,8 @@ namespace LiveBB
 				LiveData.ErrorMsg = Texts.ErrorMissingData;
 			else LiveRequest.RequestData(UserConfig.Nickname, UserConfig.PWHash);
 			
-			MethodInvoker mi = new MethodInvoker(setControls);
 			// Invoke blocks this worker until setControls has finished on the UI thread.
-			this.Invoke(mi);
+			this.Invoke(new MethodInvoker(setControls));
 		}
 		
 		public void refreshData() {
@@ -450,10 +449,8 @@ namespace LiveBB
 		/// </summary>
 		private void playSoundThread() {
 			string path = BaseConfig.SoundPath+"newPM.wav";
-			byte[] bArray = new byte[256];
 			// PlaySound reads the name up to a NUL byte.
-			bArray = System.Text.Encoding.ASCII.GetBytes(path+"\0");
-		  PlaySound(bArray, 0);
+			PlaySound(Encoding.ASCII.GetBytes(path+"\0"), 0);
 		}
 		#endregion
 				

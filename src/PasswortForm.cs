@@ -63,8 +63,7 @@ namespace LiveBB
 			// Enter stores only the MD5 hash of the typed password in UserConfig and closes the
 			// form. Other keys type normally.
 			if(e.KeyChar == '\r') {
-				string pswHash = UserConfig.getMD5Hash(textBoxPasword.Text);
-				UserConfig.PWHash = pswHash;
+				UserConfig.PWHash = UserConfig.getMD5Hash(textBoxPasword.Text);
 				this.Close();
 			}
 		}

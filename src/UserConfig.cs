@@ -236,15 +236,11 @@ namespace LiveBB
 			MD5 hashManager = new MD5CryptoServiceProvider();
 			// Encoding from the base config
 			Encoding enc = Encoding.GetEncoding(BaseConfig.Encoding);
-			// byte array out of the "String+charset"
-			byte[] b1 = enc.GetBytes(toEncode);
-			// the hash
-			byte[] hashBytes = hashManager.ComputeHash(b1);
+			// the hash of the string's bytes in that charset
+			byte[] hashBytes = hashManager.ComputeHash(enc.GetBytes(toEncode));
 			// The hex string is lowercase with two characters per byte, giving 32 characters for
 			// the 16-byte MD5 result. For example, byte 0x0a becomes "0a".
-			String hashEncoded = byteToString(hashBytes);
-			
-			return hashEncoded;
+			return byteToString(hashBytes);
 		}
 		// Little method to get string out of the hashBytes 
 		private static String byteToString(byte[] bytearray) {
