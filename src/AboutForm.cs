@@ -97,11 +97,9 @@ namespace LiveBB
 
 		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			// Opens the link label's own text with the browser from the preferences, else with the
-			// shell, so that text must stay a complete URL that can be launched.
-			if(UserConfig.Browser != "")
-				Process.Start(UserConfig.Browser, linkLabel1.Text);
-			else Process.Start(linkLabel1.Text);
+			// Opens the link label's own text, so that text must stay a complete URL that can be
+			// launched.
+			MainForm.openLink(linkLabel1.Text);
 		}
 		#endregion
 

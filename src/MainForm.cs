@@ -358,9 +358,16 @@ namespace LiveBB
 		}
 
 		void LabelLiveNameClick(object sender, System.EventArgs e) {
+			openLink(BaseConfig.Link);
+		}
+		
+		/// <summary>
+		/// Opens the link with the browser from the preferences, else with the shell.
+		/// </summary>
+		public static void openLink(string link) {
 			if(UserConfig.Browser != "")
-				Process.Start(UserConfig.Browser, BaseConfig.Link);
-			else Process.Start(BaseConfig.Link);
+				Process.Start(UserConfig.Browser, link);
+			else Process.Start(link);
 		}
 		
 		#endregion
